@@ -1,0 +1,230 @@
+using System.Collections;
+using System.Collections.Generic;
+using Torrotro.Scenes;
+using UnityEngine;
+
+//This script makes the ghost enemy chase the player when the reality changes CURSED
+
+public class Enemyfollow : MonoBehaviour
+{
+    public Vector3 spawn;
+
+    /// <summary>
+    /// Only chase is read, by the loop, and masterchase and tig are only ever written.
+    /// </summary>
+    int chase = 0;
+    int masterchase = 0;
+    int tig = 0;
+
+    Transform target;
+    Animator animator;
+
+    float distance;
+
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        // The ghost persists across scene loads, so its spawn must be in world space.
+        DontDestroyOnLoad(this);
+
+        GameManager.instance.changeReality.AddListener(Transformar);
+
+        animator = GetComponentInChildren<Animator>();
+        // The target is the tagged player found once at start.
+        target = GameObject.FindGameObjectWithTag("Player").GetComponent<Transform>();
+    }
+
+    private void PlayGhostStep()
+    {
+        if (MusicManager.instance != null)
+        {
+            MusicManager.instance.PlayGhostMove();
+        }
+    }
+
+    IEnumerator ChasePlayer()
+    {
+        Vector3 hori = new Vector3(1, 0, 0);   // Horizontal direction
+        Vector3 verti = new Vector3(0, 1, 0);  // Vertical direction
+        float moveduration = 2f;
+        float TimeElapsed = 0f;
+        // The ghost snaps back to spawn when it starts a chase 7 or more units away.
+        distance = Vector3.Magnitude(spawn - transform.position);        // how far the ghost is from the spawn point 
+        // This is measured only once, so a far player ends the chase only if it was already far
+        // when the chase began.
+        float traget_distance = Vector3.Magnitude(target.position - spawn);
+        if (distance >= 7.0f)
+        {
+            transform.position = spawn;    // if the ghost is 7 or more units away from the spawn, bring it back to the spawn
+        }
+
+        // The loop checks chase only between steps, so a step in progress always finishes.
+        while (chase == 1)
+        {
+            if (traget_distance > 7.0f)
+            {
+                transform.position = spawn;
+                chase = 0;
+            }
+            distance = Vector3.Magnitude(spawn - transform.position);
+            Vector3 targetpos = target.position; // He uses the current position of the player to calculate everything instead of constantly updatings
+            float distx = Vector3.Dot(hori, transform.position - targetpos);                // horizontal distance from the player
+            float disty = Vector3.Dot(verti, transform.position - targetpos);               // vertical distance from the player
+            distance = Vector3.Magnitude(targetpos - transform.position);
+            float distaux, distauy;
+            
+            // Calculation of the distances
+            if (distx < 0)
+            {
+                // Absolute values, so the larger axis gap decides the move direction, for example
+                // a gap of (-3, 1) gives a step in +x.
+                distaux = distx * (-1); 
+            }
+            else
+            {
+                distaux = distx;       
+            }
+
+            if (disty < 0)
+            {
+                distauy = disty * (-1);
+            }
+            else
+            {
+                distauy = disty;
+            }
+            
+            // This fixes the problem that the ghost enemy had that wasnt able to move sometimes
+            if (distaux > distauy) // horizontal movement
+            {
+                if (distx < 0)
+                {
+                    TimeElapsed = 0f;
+                    // Each step covers 2 units over about 2 seconds and then snaps to the exact
+                    // target.
+                    Vector3 objective = transform.position + hori * 2;
+                    PlayGhostStep();
+                    animator.SetFloat("DirH", 1f);
+                    animator.SetFloat("DirV", 0f);
+
+                    while (TimeElapsed < moveduration)
+                    {
+                        // Lerp from the moving current position eases the motion, and the final
+                        // assignment corrects the remainder.
+                        transform.position = Vector3.Lerp(transform.position, objective, TimeElapsed / moveduration);
+                        TimeElapsed += Time.deltaTime;
+                        yield return null;
+                    }
+
+                    animator.SetFloat("DirH", 1f);
+                    animator.SetFloat("DirV", 0f);
+
+                    transform.position = objective;
+                }
+                else 
+                {
+                    TimeElapsed = 0f;
+                    Vector3 objective = transform.position + hori * -2;
+                    PlayGhostStep();
+                    animator.SetFloat("DirH", -1f);
+                    animator.SetFloat("DirV", 0f);
+
+                    while (TimeElapsed < moveduration)
+                    {
+                        transform.position = Vector3.Lerp(transform.position, objective, TimeElapsed / moveduration);
+                        TimeElapsed += Time.deltaTime;
+                        yield return null;
+                    }
+
+                    animator.SetFloat("DirH", -1f);
+                    animator.SetFloat("DirV", 0f);
+                    transform.position = objective;
+                }
+            }
+            else // vertical movement
+            {
+                if (disty < 0)
+                {
+                    TimeElapsed = 0f;
+                    Vector3 objective = transform.position + verti * 2;
+                    PlayGhostStep();
+                    animator.SetFloat("DirV", 1f);
+                    animator.SetFloat("DirH", 0f);
+
+                    while (TimeElapsed < moveduration)
+                    {
+                        transform.position = Vector3.Lerp(transform.position, objective, TimeElapsed / moveduration);
+                        TimeElapsed += Time.deltaTime;
+                        animator.SetFloat("DirV", 1f);
+                        animator.SetFloat("DirH", 0f);
+                        yield return null;
+                    }
+
+                    animator.SetFloat("DirV", 1f);
+                    animator.SetFloat("DirH", 0f);
+
+                    transform.position = objective;
+                }
+                else 
+                {
+                    TimeElapsed = 0f;
+                    Vector3 objective = transform.position + verti * -2;
+                    PlayGhostStep();
+
+
+                    while (TimeElapsed < moveduration)
+                    {
+                        animator.SetFloat("DirV", -1f);
+                        animator.SetFloat("DirH", 0f);
+                        transform.position = Vector3.Lerp(transform.position, objective, TimeElapsed / moveduration);
+                        TimeElapsed += Time.deltaTime;
+                        yield return null;
+                    }
+                    animator.SetFloat("DirV", -1f);
+                    animator.SetFloat("DirH", 0f);
+
+                    transform.position = objective;
+                }
+            }
+
+
+            yield return null;
+        }
+
+
+    }
+
+    private void Transformar(SceneType type)
+    {
+        
+
+        if (type == SceneType.Normal)
+        {
+            // A new enumerator is passed here, so it does not stop the running chase, and chase =
+            // 0 ends the loop at its next check.
+            StopCoroutine(ChasePlayer());
+            chase = 0;
+            masterchase = 1;
+            tig = 0;
+            animator.SetBool("Chasing", false);
+        }
+
+        if (type == Torrotro.Scenes.SceneType.Cursed1)
+        {
+
+            if (MusicManager.instance != null)
+            {
+                MusicManager.instance.PlayGhostTransform();
+            }
+
+            chase = 1;
+            masterchase = 1;
+            tig = 1;
+            animator.SetBool("Chasing", true);
+            // Every switch into Cursed1 starts another coroutine, so a chase that is still
+            // finishing a step can overlap a new one.
+            StartCoroutine(ChasePlayer());
+        }
+    }
+}
