@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine; 
-using UnityEngine.UI;
 
 public class DoorControllerAdvanced : MonoBehaviour
 {
