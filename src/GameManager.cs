@@ -312,8 +312,8 @@ public class GameManager : MonoBehaviour
                     _ActiveWorld = SceneType.Cursed2;
                     SceneManager.SetActiveScene(superCursedScene);
 
-                    // The swap arrays are stored here, but the objects swap only later through
-                    // MaskOnCallback, which acts only for Cursed1.
+                    // The swap arrays are stored here, and the objects swap later through
+                    // MaskOnCallback, after the mask animation.
                     objToRemove = normalScene.GetRootGameObjects();
                     objToRemoveToo = cursedScene.GetRootGameObjects();
 
@@ -337,15 +337,12 @@ public class GameManager : MonoBehaviour
                 _ActiveWorld = SceneType.Normal;
                 SceneManager.SetActiveScene(normalScene);
 
-                // SceneChange runs before the arrays are refreshed, so it swaps with whatever
-                // objToAdd and objToRemove held from the previous change.
-                SceneChange();
-
                 objToRemove = cursedScene.GetRootGameObjects();
                 objToRemoveToo = superCursedScene.GetRootGameObjects();
 
                 objToAdd = normalScene.GetRootGameObjects();
 
+                SceneChange();
 
                 break;
         }
@@ -365,17 +362,17 @@ public class GameManager : MonoBehaviour
 
         UpdatePostProcessing(_ActiveWorld);
 
-        // Listeners such as the player animation react first, and the scene swap for Cursed1
-        // follows when that animation calls back.
+        // Listeners such as the player animation react first, and the scene swap into a cursed
+        // world follows when that animation calls back.
         putOnMask.Invoke(_ActiveWorld);
 
     }
 
     public void MaskOnCallback()
     {
-        // Only the switch into Cursed1 is deferred to here, and the other transitions swap inside
-        // Mask.
-        if (_ActiveWorld == SceneType.Cursed1)
+        // A mask going on, into either cursed world, is deferred to here, and a mask coming off
+        // swaps inside Mask.
+        if (_ActiveWorld != SceneType.Normal)
         {
             SceneChange();
         }
