@@ -332,10 +332,10 @@ public class GameTests
         Move(1, 0, 6);
         Assert.Null(GameObject.Find("MaskPickUp"));
         PressMask();
-        Assert.Equal(SceneType.Cursed1, Game._ActiveWorld);
+        AssertShown("Cursed1");
         Player.position = new Vector3(9.2f, 0);
         Frames(1);
-        AssertAt(19.2f, 0, Player);
+        Assert.Equal(new Vector2(20, 0), Game.playerRespawnPos);
         Assert.Empty(AudioSource.played.Where(c => c != "ghostMove" && c != "ghostTransform"));
     }
 }
