@@ -60,10 +60,10 @@ public class GameTests
         }
     }
 
-    private static void AssertAt(float x, float y, Transform t, float tolerance = 0.01f)
+    private static void AssertAt(float x, float y, Transform t)
     {
-        Assert.InRange(t.position.x, x - tolerance, x + tolerance);
-        Assert.InRange(t.position.y, y - tolerance, y + tolerance);
+        Assert.InRange(t.position.x, x - 0.01f, x + 0.01f);
+        Assert.InRange(t.position.y, y - 0.01f, y + 0.01f);
     }
 
     private static int Plays(string clip) => AudioSource.played.Count(c => c == clip);
@@ -287,7 +287,7 @@ public class GameTests
         Frames(10);
         Assert.Equal("estado5", renderer.sprite.name);
         Assert.False(control.triggerCollider.enabled || control.normalCollider.enabled);
-        Assert.NotNull(key.transform);
+        Assert.False(key == null);
     }
 
     [Fact]
