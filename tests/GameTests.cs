@@ -17,6 +17,9 @@ public class GameTests
 
     private static void Frames(int n) { for (int i = 0; i < n; i++) Host.Frame(Dt); }
 
+    // The frames that one of the layout's animations lasts.
+    private static int FramesOf(float seconds) => (int)System.MathF.Round(seconds / Dt);
+
     // Boots the example's layout, then presses the menu's Play button.
     private static void Play(params SceneType[] worlds)
     {
@@ -42,7 +45,7 @@ public class GameTests
         Host.SetInput("Mask", 1f);
         Frames(1);
         Host.SetInput("Mask", 0f);
-        Frames(6);
+        Frames(FramesOf(Level.MaskAnimation) + 1);
     }
 
     private static void Until(System.Func<bool> done)
@@ -138,7 +141,7 @@ public class GameTests
         AssertShown("Normal");
         AssertAt(0, 0, Player);
         Assert.Equal((0.4f, true, 0.35f), (vignette.intensity.value, chromatic.active, chromatic.intensity.value));
-        Frames(5);
+        Frames(FramesOf(Level.MaskAnimation));
         AssertShown("Cursed1");
         Assert.Equal("cursed", sign.sprite.name);
         Move(0, 0, 1);
@@ -184,7 +187,7 @@ public class GameTests
         Move(1, 0, 2);
         Assert.Equal(Vector2.zero, Player.GetComponent<Rigidbody2D>().linearVelocity);
         Assert.Equal(1, Plays("fall"));
-        Frames(5);
+        Frames(FramesOf(Level.FallAnimation));
         AssertAt(0, 0, Player);
         Assert.Equal(SceneType.Normal, Game._ActiveWorld);
         AssertShown("Normal");
