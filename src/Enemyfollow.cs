@@ -51,21 +51,21 @@ public class Enemyfollow : MonoBehaviour
         float TimeElapsed = 0f;
         // The ghost snaps back to spawn when it starts a chase 7 or more units away.
         distance = Vector3.Magnitude(spawn - transform.position);        // how far the ghost is from the spawn point 
-        // This is measured only once, so a far player ends the chase only if it was already far
-        // when the chase began.
-        float traget_distance = Vector3.Magnitude(target.position - spawn);
         if (distance >= 7.0f)
         {
             transform.position = spawn;    // if the ghost is 7 or more units away from the spawn, bring it back to the spawn
         }
 
-        // The loop checks chase only between steps, so a step in progress always finishes.
+        // The loop checks chase between steps, and a switch to Normal stops a step in progress.
         while (chase == 1)
         {
+            // Measured before each step, so a player who goes far from spawn ends the chase.
+            float traget_distance = Vector3.Magnitude(target.position - spawn);
             if (traget_distance > 7.0f)
             {
                 transform.position = spawn;
                 chase = 0;
+                yield break;
             }
             distance = Vector3.Magnitude(spawn - transform.position);
             Vector3 targetpos = target.position; // He uses the current position of the player to calculate everything instead of constantly updatings
@@ -201,9 +201,8 @@ public class Enemyfollow : MonoBehaviour
 
         if (type == SceneType.Normal)
         {
-            // A new enumerator is passed here, so it does not stop the running chase, and chase =
-            // 0 ends the loop at its next check.
-            StopCoroutine(ChasePlayer());
+            // Stops the running chase, even in the middle of a step.
+            StopAllCoroutines();
             chase = 0;
             masterchase = 1;
             tig = 0;
@@ -222,8 +221,7 @@ public class Enemyfollow : MonoBehaviour
             masterchase = 1;
             tig = 1;
             animator.SetBool("Chasing", true);
-            // Every switch into Cursed1 starts another coroutine, so a chase that is still
-            // finishing a step can overlap a new one.
+            // The switch to Normal stopped the last chase, so only this one runs.
             StartCoroutine(ChasePlayer());
         }
     }

@@ -261,9 +261,10 @@ public class GameManager : MonoBehaviour
     public void Respawn()
     {
         //  Si el mundo actual no es el del respawn, se cambia de mundo
-        if (_ActiveWorld != playerRespawnWorld)
+        while (_ActiveWorld != playerRespawnWorld)
         {
-            // A default context is passed because Mask ignores its argument.
+            // A default context is passed because Mask ignores its argument, and from Cursed1 with a
+            // Cursed2 scene it takes two switches.
             Mask(new InputAction.CallbackContext());
         }
     }

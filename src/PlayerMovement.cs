@@ -107,6 +107,8 @@ public class PlayerMovement : MonoBehaviour
         // Quitar Input Action
         m_Actions.Player.Move.performed -= OnMove;
 
+        // Quitar el trigger para poderlo activar después
+        animator.ResetTrigger("Restart");
         animator.SetTrigger("HasFallen");
     }
 
@@ -134,11 +136,7 @@ public class PlayerMovement : MonoBehaviour
         // game start.
         transform.position = GameManager.instance.playerRespawnPos;
 
-        // Quitar el trigger para poderlo activar después
-
         m_Actions.Player.Move.performed += OnMove;
-
-        animator.ResetTrigger("Restart");
     }
 
     void Update()
@@ -177,7 +175,9 @@ public class PlayerMovement : MonoBehaviour
     public void MaskCallback()
     {
         GameManager.instance.MaskOnCallback();
-        // The world swap happens before movement is restored.
+        // The world swap happens before movement is restored. A respawn that switched worlds has
+        // restored it already, and it is taken off first so that OnMove runs once an input.
+        m_Actions.Player.Move.performed -= OnMove;
         m_Actions.Player.Move.performed += OnMove;
     }
 }

@@ -33,13 +33,13 @@ public class SoldierAI : MonoBehaviour
     // is ignored even if the soldier stands beside them.
     distance = Vector3.Magnitude(spawn - target.position);
 
-    Vector3 dir = (target.position - transform.position).normalized;
     objective = (distance <= 8f) ? target.position : spawn;
+    Vector3 dir = (objective - transform.position).normalized;
 
     // The Vector2 conversion drops z, so the soldier's z becomes 0 after the first frame.
     transform.position = Vector2.MoveTowards(transform.position, objective, speed * Time.deltaTime);
 
-    // dir always points at the player, even while the soldier returns to spawn.
+    // dir points where the soldier walks, and is zero once it stands there.
     animator.SetFloat("MovX", dir.x);
     animator.SetFloat("MovY", dir.y);
     animator.SetBool("Moving", dir.sqrMagnitude > 0.001f); // si te mueves

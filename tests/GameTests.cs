@@ -71,6 +71,12 @@ public class GameTests
 
     private static int Plays(string clip) => AudioSource.played.Count(c => c == clip);
 
+    private class Entered : StateMachineBehaviour
+    {
+        public int times;
+        public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) => times++;
+    }
+
     [Fact]
     public void Boot_loads_the_menu()
     {
@@ -175,10 +181,14 @@ public class GameTests
         Assert.Equal(1, Plays("changingRoom"));
     }
 
-    [Fact]
-    public void Fall_in_Cursed1_without_Cursed2_respawns_in_the_normal_world()
+    [Theory]
+    [InlineData(SceneType.Cursed1)]
+    [InlineData(SceneType.Cursed2)]
+    public void Fall_in_Cursed1_respawns_in_the_normal_world_and_restarts_the_animator(SceneType lastWorld)
     {
-        Play(SceneType.Normal, SceneType.Cursed1);
+        Play(Enumerable.Range(0, (int)lastWorld + 1).Cast<SceneType>().ToArray());
+        var restart = new Entered();
+        Player.GetComponent<Animator>().AddState("Restart", 0, restart);
         Game.UnlockMask();
         PressMask();
         AssertShown("Cursed1");
@@ -191,6 +201,13 @@ public class GameTests
         AssertAt(0, 0, Player);
         Assert.Equal(SceneType.Normal, Game._ActiveWorld);
         AssertShown("Normal");
+        Frames(FramesOf(Level.MaskAnimation) + 1);
+        Assert.Equal(1, restart.times);
+
+        Move(0, 0, 1);
+        Host.SetInput("Mask", 1f);
+        Move(1, 0, 2);
+        AssertAt(0, 0, Player);
     }
 
     [Fact]
@@ -204,6 +221,11 @@ public class GameTests
         Until(() => Plays("ghostMove") == 2);
         AssertAt(4, 2, ghost);
 
+        // Normal and back to Cursed1 while that step is under way: only the new chase steps.
+        PressMask();
+        PressMask();
+        Frames(15);
+        Assert.Equal(3, Plays("ghostMove"));
         PressMask();
         Frames(30);
         var (at, steps) = (ghost.position, Plays("ghostMove"));
@@ -242,8 +264,13 @@ public class GameTests
         Frames(10);
         AssertAt(20, -3, soldier);
         Player.position = new Vector3(0, 0);
-        Frames(10);
+        Frames(5);
+        var animator = soldier.GetComponent<Animator>();
+        Assert.Equal((0f, -1f), (animator.GetFloat("MovX"), animator.GetFloat("MovY")));
+        Frames(5);
         AssertAt(20, -4, soldier);
+        Frames(1);
+        Assert.False(animator.GetBool("Moving"));
     }
 
     [Fact]
