@@ -182,11 +182,11 @@ public class GameTests
     }
 
     [Theory]
-    [InlineData(SceneType.Cursed1)]
-    [InlineData(SceneType.Cursed2)]
-    public void Fall_in_Cursed1_respawns_in_the_normal_world_and_restarts_the_animator(SceneType lastWorld)
+    [InlineData(false)]
+    [InlineData(true)]
+    public void Fall_in_Cursed1_respawns_in_the_normal_world_and_restarts_the_animator(bool withCursed2)
     {
-        Play(Enumerable.Range(0, (int)lastWorld + 1).Cast<SceneType>().ToArray());
+        if (withCursed2) Play(); else Play(SceneType.Normal, SceneType.Cursed1);
         var restart = new Entered();
         Player.GetComponent<Animator>().AddState("Restart", 0, restart);
         Game.UnlockMask();
