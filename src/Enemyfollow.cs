@@ -209,7 +209,7 @@ public class Enemyfollow : MonoBehaviour
             animator.SetBool("Chasing", false);
         }
 
-        if (type == Torrotro.Scenes.SceneType.Cursed1)
+        if (type == SceneType.Cursed1)
         {
 
             if (MusicManager.instance != null)

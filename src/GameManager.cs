@@ -12,15 +12,15 @@ using UnityEngine.InputSystem;
 public class GameManager : MonoBehaviour
 {
     //  Current World
-    public Torrotro.Scenes.SceneType _ActiveWorld;
+    public SceneType _ActiveWorld;
 
     //  Casete donde se guarda la posición a respawnear
     public Vector2 playerRespawnPos;
-    public Torrotro.Scenes.SceneType playerRespawnWorld;
+    public SceneType playerRespawnWorld;
 
     //  Triggers Unity
-    public UnityEvent<Torrotro.Scenes.SceneType> changeReality;
-    public UnityEvent<Torrotro.Scenes.SceneType> putOnMask;
+    public UnityEvent<SceneType> changeReality;
+    public UnityEvent<SceneType> putOnMask;
 
     //  Lista de escenas
     private List<AsyncOperation> _sceneQueue = new List<AsyncOperation>();
@@ -57,8 +57,8 @@ public class GameManager : MonoBehaviour
 
     [Header("Post Processing")]
     public Volume globalVolume;
-    private UnityEngine.Rendering.Universal.Vignette vignette;
-    private UnityEngine.Rendering.Universal.ChromaticAberration chromaticAberration;
+    private Vignette vignette;
+    private ChromaticAberration chromaticAberration;
     #endregion
 
 
@@ -403,7 +403,7 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    private void UpdatePostProcessing(Torrotro.Scenes.SceneType world)
+    private void UpdatePostProcessing(SceneType world)
     {
         switch (world)
         {
