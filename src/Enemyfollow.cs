@@ -60,8 +60,8 @@ public class Enemyfollow : MonoBehaviour
         while (chase == 1)
         {
             // Measured before each step, so a player who goes far from spawn ends the chase.
-            float traget_distance = Vector3.Magnitude(target.position - spawn);
-            if (traget_distance > 7.0f)
+            float targetDistance = Vector3.Magnitude(target.position - spawn);
+            if (targetDistance > 7.0f)
             {
                 transform.position = spawn;
                 chase = 0;

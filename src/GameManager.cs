@@ -273,7 +273,7 @@ public class GameManager : MonoBehaviour
     {
 
         // The previous world is kept to pick the put-on or take-off sound.
-        SceneType CurrentWorld = _ActiveWorld;
+        SceneType previousWorld = _ActiveWorld;
 
         switch (_ActiveWorld)
         {
@@ -350,11 +350,11 @@ public class GameManager : MonoBehaviour
 
         if (MusicManager.instance != null)
         {
-            if (CurrentWorld == SceneType.Normal && _ActiveWorld != SceneType.Normal)
+            if (previousWorld == SceneType.Normal && _ActiveWorld != SceneType.Normal)
             {
                 MusicManager.instance.PlayPutMask();
             }
-            else if (CurrentWorld != SceneType.Normal && _ActiveWorld == SceneType.Normal)
+            else if (previousWorld != SceneType.Normal && _ActiveWorld == SceneType.Normal)
             {
                 MusicManager.instance.PlayOffMask();
             }
