@@ -43,9 +43,6 @@ public class SoldierAI : MonoBehaviour
     animator.SetFloat("MovX", dir.x);
     animator.SetFloat("MovY", dir.y);
     animator.SetBool("Moving", dir.sqrMagnitude > 0.001f); // si te mueves
-
-    Vector3 delta = transform.position - prevPos;
-    _ = delta.sqrMagnitude;
 }
 
 
