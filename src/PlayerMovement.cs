@@ -162,9 +162,7 @@ public class PlayerMovement : MonoBehaviour
             animator.SetBool("Mask", false);
             animator.SetTrigger("ChangeMask");
         }
-        // The second check reads type while the first reads currentType, but the two hold the same
-        // value.
-        if (currentType == SceneType.Cursed1 || type == SceneType.Cursed2)
+        if (currentType == SceneType.Cursed1 || currentType == SceneType.Cursed2)
         {
             animator.SetBool("Mask", true);
             animator.SetTrigger("ChangeMask");
