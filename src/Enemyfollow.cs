@@ -45,8 +45,8 @@ public class Enemyfollow : MonoBehaviour
 
     IEnumerator ChasePlayer()
     {
-        Vector3 hori = new Vector3(1, 0, 0);   // Horizontal direction
-        Vector3 verti = new Vector3(0, 1, 0);  // Vertical direction
+        Vector3 hori = Vector3.right;   // Horizontal direction
+        Vector3 verti = Vector3.up;  // Vertical direction
         float moveduration = 2f;
         float TimeElapsed = 0f;
         // The ghost snaps back to spawn when it starts a chase 7 or more units away.
