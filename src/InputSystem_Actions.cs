@@ -5,9 +5,6 @@ public class InputSystem_Actions
 {
     public PlayerActions Player = new PlayerActions();
 
-    public void Enable() => Player.Enable();
-    public void Disable() => Player.Disable();
-
     public class PlayerActions
     {
         //  Vector2
